@@ -183,5 +183,18 @@ namespace Virtual_NumPad
 
         }
 
+        // Пункт меню "Настройки": открывает окно настроек, если оно ещё не открыто
+        void menuSettings_Click(object sender, RoutedEventArgs e)
+        {
+            if (!Virtual_NumPad.MainWindow._openSetingsWin)
+                new SettingsWin().Show();
+        }
+
+        // Пункт меню "Выход": OnExit отключит хук и уберёт значок из трея
+        void menuExit_Click(object sender, RoutedEventArgs e)
+        {
+            Shutdown();
+        }
+
     }
 }
