@@ -34,8 +34,8 @@ namespace Virtual_NumPad
         public static Keys SpecialKey; // Левый и правый эквиваленты Shift, Ctrl, Alt
         TextBlock tbHotKey;
         /// <summary>
-        /// True only between pressing the edit button and the next key-up, clear or Escape; while
-        /// false, key-ups are swallowed but ignored.
+        /// True only between pressing the edit button and the next key-up, clear, Escape or closing
+        /// of the window; while false, key-ups are swallowed but ignored.
         /// </summary>
         public static bool keyAdd; // Проверка для нового хоткея.
         HotKeys hotKey; // Хоткей для какого действия
@@ -83,6 +83,7 @@ namespace Virtual_NumPad
             // shuts.
             MainWindow.SaveSettings(); // сохранение настроек
             MainWindow._openSetingsWin = false;
+            keyAdd = false; // незаконченная запись хоткея не переходит в следующее окно
             // Stops the pulse so the shared brush does not keep animating after the window is
             // gone.
             brush.BeginAnimation(SolidColorBrush.ColorProperty, null);
